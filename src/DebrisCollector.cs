@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker only; spawned gore is parented under it.
+/// </summary>
+public class DebrisCollector : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+
+/// <summary>
+/// On impact damages and pushes everything within Radius, then removes itself.
+/// </summary>
+public class ExplodingProjectile : MonoBehaviour
+{
+    [SerializeField] public FloatReference Radius;
+    [SerializeField] public FloatReference Force;
+    [SerializeField] public FloatReference Damage;
+    [SerializeField] GameObject EffectPrefab;
+    [SerializeField] string damageExclude;
+
+    [SerializeField] LayerMask layerIgnore;
+
+    
+    private void OnCollisionEnter2D(Collision2D collision)
+    {
+        // Compares the layer number to the raw mask value, so this matches only when that value
+        // equals the layer index.
+        if(collision.gameObject.layer == (int)layerIgnore)
+        {
+            return;
+        }
+
+        Collider2D[] collsions = Physics2D.OverlapCircleAll(transform.position, Radius.Value);
+        for (int i = 0; i < collsions.Length; i++)
+        {
+            if (collsions[i].gameObject == gameObject)
+                continue;
+
+
+            if (collision.gameObject.layer == (int)layerIgnore)
+            {
+                continue;
+            }
+
+            var damagable = collsions[i].GetComponent<IDamagable>();
+            if (damagable != null)
+            {
+                //excempt player
+                if (!collsions[i].gameObject.CompareTag(damageExclude))
+                {
+                    // Ratio runs from 1 at the centre to 2 at the edge, e.g. radius 4, distance 2
+                    // gives 1.5 × Damage.
+                    var distance = Vector2.Distance(collsions[i].transform.position, transform.position) / Radius.Value + 1;
+                    damagable.Damage(distance * Damage.Value);
+                }
+            }
+
+            var rb = collsions[i].GetComponent<Rigidbody2D>();
+            if (rb != null)
+            {
+                // Clears the player's vertical speed so the blast is not added on top of a fall or
+                // jump.
+                if (rb.gameObject.CompareTag("Player"))
+                {
+                    rb.velocity = new Vector2(rb.velocity.x, 0);
+                }
+
+                Vector2 directionVector = (collsions[i].transform.position - transform.position);
+                // Push falls off as 1/distance; at zero distance the magnitude is zero and the
+                // result is not finite.
+                var f = Force.Value / directionVector.magnitude;
+
+                rb.AddForce(directionVector.normalized * f);
+            }
+        }
+
+        if(EffectPrefab != null)
+            Instantiate(EffectPrefab, transform.position, Quaternion.identity);
+
+        Destroy(gameObject);
+    }
+
+    private void OnDrawGizmos()
+    {
+        Gizmos.DrawWireSphere(transform.position, Radius.Value);
+    }
+}

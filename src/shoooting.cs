@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// Aims the weapon at the mouse and fires on held left button with a reload.
+/// </summary>
+public class shoooting : MonoBehaviour
+{
+    [SerializeField] public GameObject myPlayer;
+    public Animator anim;
+    public Vector3Variable velocity;
+
+    public GameObject projectile;
+    public ParticleSystem shootParticle;
+    public Transform shotPoint;
+
+    public Animator camAnim;
+
+    private bool canShoot;
+    private float timeBtwShots;
+    public float ReloadTime;
+    public float startTimeBtwShots;
+
+    public FloatReference BulletSpeed;
+
+    public FloatVariable bulletsleft;
+    public FloatReference bulletsToReload;
+
+    void Start()
+    {
+        canShoot = true;
+        bulletsleft.Value = bulletsToReload.Value;
+    }
+
+    void FixedUpdate()
+    {
+        Vector3 difference = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position;
+        difference.Normalize();
+
+        float rotZ = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg;
+        transform.rotation = Quaternion.Euler(0.0f, 0.0f, rotZ);
+
+        // Flipping on x keeps the sprite upright when aiming left, taking the player's y facing of
+        // 0 or 180 into account.
+        if (rotZ < -90 || rotZ > 90)
+        {
+            if (myPlayer.transform.eulerAngles.y == 0)
+            {
+                transform.localRotation = Quaternion.Euler(180, 0, -rotZ);
+            }
+            else if (myPlayer.transform.eulerAngles.y == 180)
+            {
+                transform.localRotation = Quaternion.Euler(180, 180, -rotZ);
+            }
+        }
+
+        // This runs every physics step while empty, so Reload may be queued several times before
+        // it lands.
+        if (bulletsleft.Value <= 0 || Input.GetKeyDown(KeyCode.R))
+        {
+            Debug.Log("Reload");
+            canShoot = false;
+            Invoke("Reload", ReloadTime);
+        }
+
+        if (timeBtwShots <= 0 && canShoot)
+        {
+            if (Input.GetMouseButton(0))
+            {
+                bulletsleft.Value -= 1;
+
+                shootParticle.Play();
+
+                // Adds the shared velocity value to the muzzle force so shots carry the player's
+                // motion.
+                var prediction = transform.right * BulletSpeed.Value + velocity.Value;
+                Instantiate(projectile, shotPoint.position, shotPoint.rotation).GetComponent<Rigidbody2D>().AddForce(prediction);
+
+                timeBtwShots = startTimeBtwShots;
+                anim.SetTrigger("Shoot");
+            }
+        }
+        else
+        {
+            // Counts down with deltaTime inside FixedUpdate, where it equals the fixed step.
+            timeBtwShots -= Time.deltaTime;
+        }
+
+    }
+
+    void Reload()
+    {
+        Debug.Log("Reloading");
+        bulletsleft.Value = bulletsToReload.Value;
+        canShoot = true;
+    }
+
+
+}
