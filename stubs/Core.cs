@@ -207,7 +207,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string scene;
         internal static string pending;
-        internal static readonly List<GameObject> objects = new List<GameObject>();
+        public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
         internal static readonly List<(MonoBehaviour owner, float due, Action run)> timers = new List<(MonoBehaviour, float, Action)>();
         static int frames;
