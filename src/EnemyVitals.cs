@@ -31,7 +31,7 @@ public class EnemyVitals : MonoBehaviour, IDamagable
             {
                 // prefabPos must be at least as long as prefabsToSpawn, and a DebrisCollector must
                 // exist in the scene.
-                Instantiate(prefabsToSpawn[i], prefabPos[i], Quaternion.identity, FindAnyObjectByType<DebrisCollector>().transform);
+                Instantiate(prefabsToSpawn[i], transform.position + prefabPos[i], Quaternion.identity, FindAnyObjectByType<DebrisCollector>().transform);
             }
             Destroy(gameObject);
         }

@@ -16,9 +16,8 @@ public class ExplodingProjectile : MonoBehaviour
     
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        // Compares the layer number to the raw mask value, so this matches only when that value
-        // equals the layer index.
-        if(collision.gameObject.layer == (int)layerIgnore)
+        // Hits on the layers in layerIgnore do not explode.
+        if(((1 << collision.gameObject.layer) & (int)layerIgnore) != 0)
         {
             return;
         }
@@ -30,7 +29,7 @@ public class ExplodingProjectile : MonoBehaviour
                 continue;
 
 
-            if (collision.gameObject.layer == (int)layerIgnore)
+            if (((1 << collsions[i].gameObject.layer) & (int)layerIgnore) != 0)
             {
                 continue;
             }

@@ -102,9 +102,8 @@ public class PlayerMovementt : MonoBehaviour
 
     public void OnTriggerEnter2D(Collider2D collider)
     {
-        // Compares the layer number to the raw mask value, so this matches only when that value
-        // equals the layer index.
-        if (collider.gameObject.layer == (int)chLayers)
+        // Passes over triggers on the layers in chLayers.
+        if (((1 << collider.gameObject.layer) & (int)chLayers) != 0)
         {
             return;
         }
@@ -140,8 +139,8 @@ public class PlayerMovementt : MonoBehaviour
         isDashing = true;
         float originalGravity = rb.gravityScale;
         rb.gravityScale = 0f;
-        // Dash direction uses localScale.x, not the y-rotation flip used for facing.
-        rb.velocity = new Vector2(transform.localScale.x * dashingPower, 0f);
+        // Dashes the way the player faces: y rotation 0 is right, 180 is left.
+        rb.velocity = new Vector2((playerFlip.eulerAngles.y == 180 ? -1 : 1) * dashingPower, 0f);
         yield return new WaitForSeconds(dashingTime);
 
         collider.GetComponent<Collider2D>().enabled = true;

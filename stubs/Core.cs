@@ -148,7 +148,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         /// <summary>Setting it keeps the local position and rotation.</summary>
         public Transform parent

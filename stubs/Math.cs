@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z = 0) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 one => new Vector3(1, 1, 1);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public void Normalize() => this = magnitude > 1e-5f ? this * (1 / magnitude) : new Vector3();
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);

@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class EffectTests
 {
