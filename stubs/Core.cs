@@ -92,7 +92,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && !gone && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => activeSelf = value;
         public bool CompareTag(string tag) => this.tag == tag;
