@@ -178,8 +178,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime = 0.02f;
-        public static float time;
+        public static float deltaTime => 0.02f;
+        public static float time { get; internal set; }
     }
 
     public static class Debug

@@ -116,7 +116,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider2D a = boxes[i], b = boxes[j];
-                    if (a.gameObject != b.gameObject && (Body(a) != null || Body(b) != null) && Overlap(a, b).x >= -ContactGap && Overlap(a, b).y >= -ContactGap)
+                    var overlap = Overlap(a, b);
+                    if (a.gameObject != b.gameObject && (Body(a) != null || Body(b) != null) && overlap.x >= -ContactGap && overlap.y >= -ContactGap)
                         now.Add((a, b));
                 }
             var begun = now.Where(pair => !touching.Contains(pair)).ToList();
