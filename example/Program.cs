@@ -58,19 +58,17 @@ public static class Game
             var xy = word.Split(',');
             if (Enum.TryParse(word, out KeyCode key)) Input.held.Add(key);
             else if (xy.Length == 2) Input.mousePosition = new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
-            else Shown().FirstOrDefault(g => g.name == word)?.GetComponent<Button>()?.onClick();
+            else Engine.Active().FirstOrDefault(g => g.name == word)?.GetComponent<Button>()?.onClick();
         }
         for (int i = 0; i < frames && !Application.quitting; i++) Engine.Frame();
         return View();
     }
 
-    static IEnumerable<GameObject> Shown() => Engine.objects.Where(g => g.activeInHierarchy).ToList();
-
     /// <summary>The scene, the time, each body's place, each text and each button.</summary>
     public static string View()
     {
         var parts = new List<string> { $"{Engine.scene} {Time.time:F2}s" };
-        foreach (var g in Shown())
+        foreach (var g in Engine.Active())
         {
             if (g.GetComponent<Rigidbody2D>() != null) parts.Add($"{g.name} {(Vector2)g.transform.position}");
             if (!string.IsNullOrEmpty(g.GetComponent<TMP_Text>()?.text)) parts.Add(g.GetComponent<TMP_Text>().text);

@@ -25,7 +25,7 @@ namespace UnityEngine
         }
 
         public static T FindAnyObjectByType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).FirstOrDefault();
+            Engine.Active().SelectMany(g => g.components.OfType<T>()).FirstOrDefault();
 
         /// <summary>Copies the object with its children and components, active, at the given place.</summary>
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null)
@@ -105,7 +105,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        public static GameObject Find(string name) => Engine.Active().FirstOrDefault(g => g.name == name);
     }
 
     public class Component : Object
@@ -205,10 +205,13 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string scene;
         internal static string pending;
-        public static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
         internal static readonly List<(MonoBehaviour owner, float due, Action run)> timers = new List<(MonoBehaviour, float, Action)>();
         static int frames;
+
+        /// <summary>The objects of the scene that are active, as they stand now.</summary>
+        public static List<GameObject> Active() => objects.Where(g => g.activeInHierarchy).ToList();
 
         /// <summary>Removes every object of the scene and has the builder of that name make the new one.</summary>
         public static void Load(string name)
@@ -252,7 +255,7 @@ namespace UnityEngine
         // Start comes once, before a behaviour's first other message of the loop.
         static void Run(string message)
         {
-            foreach (var b in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList())
+            foreach (var b in Active().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList())
             {
                 if (!b.started)
                 {

@@ -32,7 +32,7 @@ namespace UnityEngine
     /// <summary>Screen units are world units, from the camera's position.</summary>
     public class Camera : Behaviour
     {
-        public static Camera main => Engine.objects.Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
+        public static Camera main => Engine.Active().Where(g => g.CompareTag("MainCamera"))
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
         public Vector3 ScreenToWorldPoint(Vector3 position) => transform.position + position;
     }

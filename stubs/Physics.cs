@@ -57,7 +57,7 @@ namespace UnityEngine
         const float ContactGap = 0.01f;
         internal static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
-        static List<BoxCollider2D> Boxes() => Engine.objects.Where(g => g.activeInHierarchy)
+        static List<BoxCollider2D> Boxes() => Engine.Active()
             .SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(c => c.enabled).ToList();
 
         static bool InMask(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
@@ -102,7 +102,7 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            foreach (var rb in Engine.objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody2D>()).Where(rb => rb != null))
+            foreach (var rb in Engine.Active().Select(g => g.GetComponent<Rigidbody2D>()).Where(rb => rb != null))
             {
                 rb.velocity += (new Vector2(0, -9.81f) * rb.gravityScale + rb.force * (1 / rb.mass)) * dt;
                 rb.force = new Vector2();
