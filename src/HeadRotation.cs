@@ -17,6 +17,7 @@ public class HeadRotation : MonoBehaviour
     public Animator camAnim;
 
     private bool canShoot;
+    private bool reloadPressed;
     private float timeBtwShots;
     public float ReloadTime;
     public float startTimeBtwShots;
@@ -30,6 +31,13 @@ public class HeadRotation : MonoBehaviour
     {
         canShoot = true;
         bulletsleft.Value = bulletsToReload.Value;
+    }
+
+    void Update()
+    {
+        // A key press lasts one frame, and a frame may pass with no physics step to see it.
+        if (Input.GetKeyDown(KeyCode.R))
+            reloadPressed = true;
     }
 
     void FixedUpdate()
@@ -55,14 +63,14 @@ public class HeadRotation : MonoBehaviour
             }
         }
 
-        // This runs every physics step while empty, so Reload may be queued several times before
-        // it lands.
-        if (bulletsleft.Value <= 0 || Input.GetKeyDown(KeyCode.R))
+        // Queues one Reload, when empty or on R, while none is under way.
+        if (canShoot && (bulletsleft.Value <= 0 || Input.GetKeyDown(KeyCode.R) || reloadPressed))
         {
             Debug.Log("Reload");
             canShoot = false;
             Invoke("Reload", ReloadTime);
         }
+        reloadPressed = false;
 
         if (timeBtwShots <= 0 && canShoot)
         {

@@ -169,6 +169,8 @@ public class GameTests
         Assert.Equal(0f, gun.bulletsleft.Value);
         Game.Play("45");
         Assert.Equal(5f, gun.bulletsleft.Value);
+        Game.Play("50 Mouse0");
+        Assert.Equal(0f, gun.bulletsleft.Value);
     }
 
     [Fact]
@@ -182,6 +184,10 @@ public class GameTests
         Game.Play("R");
         Game.Play("50");
         Assert.Equal(5f, head.bulletsleft.Value);
+        Game.Play("60 Mouse0");
+        Game.Play("45");
+        Game.Play("50 Mouse0");
+        Assert.Equal(0f, head.bulletsleft.Value);
     }
 
     [Fact]
