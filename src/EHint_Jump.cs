@@ -8,13 +8,13 @@ public class EHint_Jump : MonoBehaviour, IEnemyHint
     [SerializeField] Transform targetPosition;
     [SerializeField] FloatReference forceMultiplyer;
 
-    public Vector2 ForceAdd(Vector2 incoimngPosition, float mass)
+    public Vector2 ForceAdd(Vector2 incomingPosition, float mass)
     {
-        var direction = (incoimngPosition - (Vector2)transform.position).normalized;
+        var direction = (incomingPosition - (Vector2)transform.position).normalized;
         Vector2 forceDir = targetPosition.position - transform.position;
 
         // Force grows with how far from the hint the enemy is, and with its mass.
-        var force = Vector2.Distance(transform.position, incoimngPosition) * mass * forceMultiplyer.Value;
+        var force = Vector2.Distance(transform.position, incomingPosition) * mass * forceMultiplyer.Value;
 
         Debug.Log(direction + "<= direction/forceDir => " + forceDir);
         // Only launches when the enemy comes from the side opposite the target; otherwise adds

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public interface IEnemyHint
 {
-    Vector2 ForceAdd(Vector2 incoimngPosition, float mass);
+    Vector2 ForceAdd(Vector2 incomingPosition, float mass);
     ForceMode2D ForceMode();
     Vector3 ProcessForce(Vector3 input);
 }

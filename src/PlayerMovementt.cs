@@ -108,22 +108,22 @@ public class PlayerMovementt : MonoBehaviour
             return;
         }
 
-        var chckpoint = collider.gameObject.GetComponent<Checkpoint>();
-        if (chckpoint != null)
+        var touchedCheckpoint = collider.gameObject.GetComponent<Checkpoint>();
+        if (touchedCheckpoint != null)
         {
             // A used checkpoint also returns early, so the death-point check below is skipped for
             // that trigger.
-            if(!chckpoint.usable)
+            if(!touchedCheckpoint.usable)
                 return;
 
-            chckpoint.Use();
+            touchedCheckpoint.Use();
             // Saves the player's own position, not the checkpoint's, as the respawn point.
             checkpoint.Value = transform.position;
         }
 
 
-        var dethPoint = collider.gameObject.GetComponent<DeathPoint>();
-        if (dethPoint != null)
+        var deathPoint = collider.gameObject.GetComponent<DeathPoint>();
+        if (deathPoint != null)
         {
             rb.velocity = new Vector2();
             transform.position = checkpoint.Value;
