@@ -30,21 +30,19 @@ public class AiMovement : MonoBehaviour
         // the feet matters.
         grounded = Physics2D.Raycast(transform.position, Vector2.down, 1.5f, groundLayers);
 
-        var walkdirR = Vector2.Distance(new Vector2(targetLocation.Value.x, 0), new Vector2(transform.position.x, 0));
+        var distanceToTarget = Vector2.Distance(new Vector2(targetLocation.Value.x, 0), new Vector2(transform.position.x, 0));
         var direction = targetLocation.Value.x - transform.position.x > 0 ? 1 : -1;
 
         // Aims preferedDistance short of the target on the near side, e.g. target x=10, self x=2,
         // distance 3 gives walkdir 5.
         float walkdir = targetLocation.Value.x - preferedDistance.Value * direction - transform.position.x;
-        if (Mathf.Abs(walkdirR) > 0.01f)
+        if (Mathf.Abs(distanceToTarget) > 0.01f)
         {
-            var movDir = walkdir * speed.Value;
-
             if (grounded)
             {
-                rb.AddForce(new Vector2(movDir, 0));
+                rb.AddForce(new Vector2(walkdir * speed.Value, 0));
                 // Drag grows with distance to the target, e.g. 20 units away adds 2 × drag.
-                rb.drag = initialDrag + (walkdirR / 10) * drag.Value;
+                rb.drag = initialDrag + (distanceToTarget / 10) * drag.Value;
             }
             else
             {

@@ -17,8 +17,7 @@ public class EffectControll : MonoBehaviour
         if (useRandomAudio)
         {
             // With random audio on, audioClips and audioSources must each hold at least one entry.
-            var clip = audioClips[Random.Range(0, audioClips.Length)];
-            audioSources[0].clip = clip;
+            audioSources[0].clip = audioClips[Random.Range(0, audioClips.Length)];
         }
         foreach(var audioSource in audioSources)
         {

@@ -22,32 +22,32 @@ public class ExplodingProjectile : MonoBehaviour
             return;
         }
 
-        Collider2D[] collsions = Physics2D.OverlapCircleAll(transform.position, Radius.Value);
-        for (int i = 0; i < collsions.Length; i++)
+        Collider2D[] collisions = Physics2D.OverlapCircleAll(transform.position, Radius.Value);
+        for (int i = 0; i < collisions.Length; i++)
         {
-            if (collsions[i].gameObject == gameObject)
+            if (collisions[i].gameObject == gameObject)
                 continue;
 
 
-            if (((1 << collsions[i].gameObject.layer) & (int)layerIgnore) != 0)
+            if (((1 << collisions[i].gameObject.layer) & (int)layerIgnore) != 0)
             {
                 continue;
             }
 
-            var damagable = collsions[i].GetComponent<IDamagable>();
+            var damagable = collisions[i].GetComponent<IDamagable>();
             if (damagable != null)
             {
                 //excempt player
-                if (!collsions[i].gameObject.CompareTag(damageExclude))
+                if (!collisions[i].gameObject.CompareTag(damageExclude))
                 {
                     // Ratio runs from 1 at the centre to 2 at the edge, e.g. radius 4, distance 2
                     // gives 1.5 × Damage.
-                    var distance = Vector2.Distance(collsions[i].transform.position, transform.position) / Radius.Value + 1;
-                    damagable.Damage(distance * Damage.Value);
+                    var damageRatio = Vector2.Distance(collisions[i].transform.position, transform.position) / Radius.Value + 1;
+                    damagable.Damage(damageRatio * Damage.Value);
                 }
             }
 
-            var rb = collsions[i].GetComponent<Rigidbody2D>();
+            var rb = collisions[i].GetComponent<Rigidbody2D>();
             if (rb != null)
             {
                 // Clears the player's vertical speed so the blast is not added on top of a fall or
@@ -57,12 +57,10 @@ public class ExplodingProjectile : MonoBehaviour
                     rb.velocity = new Vector2(rb.velocity.x, 0);
                 }
 
-                Vector2 directionVector = (collsions[i].transform.position - transform.position);
+                Vector2 directionVector = (collisions[i].transform.position - transform.position);
                 // Push falls off as 1/distance; at zero distance the magnitude is zero and the
                 // result is not finite.
-                var f = Force.Value / directionVector.magnitude;
-
-                rb.AddForce(directionVector.normalized * f);
+                rb.AddForce(directionVector.normalized * (Force.Value / directionVector.magnitude));
             }
         }
 

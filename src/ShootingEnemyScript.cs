@@ -70,8 +70,7 @@ public class ShootingEnemyScript : MonoBehaviour
 
         if(cooldowntimer >= randtime)
         {
-            var nBullet = Instantiate(Bullet, ShootPoint.position, Quaternion.identity).GetComponent<Rigidbody2D>();
-            nBullet.AddForce(transform.right * BulletSpeed);
+            Instantiate(Bullet, ShootPoint.position, Quaternion.identity).GetComponent<Rigidbody2D>().AddForce(transform.right * BulletSpeed);
             // Reset after firing so the next wait starts from zero.
             cooldowntimer = 0;
 
